@@ -30,4 +30,10 @@ namespace UnityEngine
 				OnMicData(data);
 		}
 	}
+
+	public enum KinectAudioType
+	{
+		SingleChannel,
+		MultiChannel
+	}
 }

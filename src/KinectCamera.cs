@@ -157,4 +157,41 @@ namespace UnityEngine
 		[WrapperlessIcall]
 		extern public static Boolean GetColorPixelCoordinatesFromDepthPixelEx(KinectImageViewArea viewArea, Int32 depthX, Int32 depthY, UInt16 depthValue, out Int32 colorX, out Int32 colorY);
 	}
+
+	public enum KinectCameraType
+	{
+		Color,
+		Depth
+	}
+
+	public enum KinectCameraProperty
+	{
+		AutoExposure,
+		AutoWhiteBalance
+	}
+
+	public enum KinectCameraPropertyValue
+	{
+		Off,
+		On
+	}
+
+	public enum KinectCameraPropertyF
+	{
+		Exposure,
+		Gain
+	}
+
+	public struct KinectImageViewArea
+	{
+		public Int32 DigitalZoom;
+		public Int32 CenterX;
+		public Int32 CenterY;
+	}
+
+	public struct KinectTiltObjects
+	{
+		public UInt32 ObjectCount;
+		public Int32 ElevationAngle;
+	}
 }

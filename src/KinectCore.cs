@@ -72,4 +72,10 @@ namespace UnityEngine
 				OnNuiBindingChanged(userIndex);
 		}
 	}
+
+	public enum KinectSyncMode
+	{
+		Unsynchronized,
+		Synchronized
+	}
 }

@@ -77,4 +77,11 @@ namespace UnityEngine
 		[WrapperlessIcall]
 		extern public static void ShowPrivacySettingsUI(UInt32 userIndex);
 	}
+
+	public enum KinectGender
+	{
+		Unknown,
+		Male,
+		Female
+	}
 }

@@ -143,4 +143,11 @@ namespace UnityEngine
 		[WrapperlessIcall]
 		extern private static void Stop_INTERNAL();
 	}
+
+	[Flags]
+	public enum KinectGesturePreprocess
+	{
+		None = 0,
+		Mirror = 1
+	}
 }

@@ -46,4 +46,10 @@ namespace UnityEngine
 		[WrapperlessIcall]
 		extern public static Boolean GlobalSetTuningParams(KinectHandlesTuningParamsGlobal globalParams);
 	}
+
+	public struct KinectHandlesTuningParamsGlobal
+	{
+		public Single Smoothing;
+		public Single Sensitivity;
+	}
 }

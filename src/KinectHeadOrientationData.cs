@@ -30,4 +30,12 @@ namespace UnityEngine
 			internal set { m_orientation = value; }
 		}
 	}
+
+	[System.Flags]
+	public enum KinectHeadOrientationQuality
+	{
+		None = 0,
+		NotTracked = 1,
+		Occluded = 2
+	}
 }

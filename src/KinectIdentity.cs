@@ -28,4 +28,12 @@ namespace UnityEngine
 		{
 		}
 	}
+
+	public enum KinectAutoIdentityPlayerState
+	{
+		Unknown,
+		Identifying,
+		Identified,
+		NotIdentified
+	}
 }

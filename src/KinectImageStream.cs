@@ -68,4 +68,18 @@ namespace UnityEngine
 
 		internal IntPtr m_stream;
 	}
+
+	public enum KinectImageStreamType
+	{
+		Color,
+		Depth,
+		ColorInDepthSpace,
+		DepthInColorSpace
+	}
+
+	public enum KinectImageStreamResolution
+	{
+		Res320x240,
+		Res640x480
+	}
 }

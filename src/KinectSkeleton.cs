@@ -140,4 +140,30 @@ namespace UnityEngine
 		// Delegates
 		public delegate void BasicDelegate();
 	}
+
+	public enum KinectHand
+	{
+		Left,
+		Right
+	}
+
+	/// <summary>
+	/// A hand joint as filled by native code, in KinectHeadOrientationData's style.
+	/// </summary>
+	public struct KinectHandSpecificData
+	{
+		private Vector3 m_position;
+		private KinectSkeletonPositionTrackingState m_trackingState;
+
+		public Vector3 position
+		{
+			get { return m_position; }
+			internal set { m_position = value; }
+		}
+		public KinectSkeletonPositionTrackingState trackingState
+		{
+			get { return m_trackingState; }
+			internal set { m_trackingState = value; }
+		}
+	}
 }

@@ -59,4 +59,18 @@ namespace UnityEngine
 			set { m_skeletonPositionTrackingState = value; }
 		}
 	}
+
+	public enum KinectSkeletonTrackingState
+	{
+		NotTracked,
+		PositionOnly,
+		Tracked
+	}
+
+	public enum KinectSkeletonPositionTrackingState
+	{
+		NotTracked,
+		Inferred,
+		Tracked
+	}
 }

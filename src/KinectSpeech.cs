@@ -59,4 +59,15 @@ namespace UnityEngine
 				OnRecognitionPhrase(phrase, confidence);
 		}
 	}
+
+	public enum KinectSpeechLanguage
+	{
+		EnglishUS,
+		EnglishGB,
+		French,
+		German,
+		Spanish,
+		Italian,
+		Japanese
+	}
 }

@@ -89,4 +89,18 @@ namespace UnityEngine
 
 		internal IntPtr m_anim;
 	}
+
+	public enum X360AvatarStockAnim
+	{
+		Idle,
+		Wave,
+		Clap
+	}
+
+	public enum X360AvatarLoadStatus
+	{
+		Loading,
+		Loaded,
+		Failed
+	}
 }

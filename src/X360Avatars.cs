@@ -130,4 +130,23 @@ namespace UnityEngine
 			return value;
 		}
 	}
+
+	public enum X360AvatarBodyType
+	{
+		Male,
+		Female
+	}
+
+	/// <summary>
+	/// Wraps the native model handle that a finished avatar request hands over.
+	/// </summary>
+	public sealed class X360AvatarModel
+	{
+		internal X360AvatarModel(IntPtr model)
+		{
+			m_model = model;
+		}
+
+		internal IntPtr m_model;
+	}
 }

@@ -44,4 +44,14 @@ namespace UnityEngine
 			return destination;
 		}
 	}
+
+	public enum X360UserDataType
+	{
+		Int32,
+		Int64,
+		Double,
+		Float,
+		String,
+		Binary
+	}
 }

@@ -93,4 +93,41 @@ namespace UnityEngine
 
 		public delegate void BasicDelegateView(uint viewId, uint totalRows, X360StatsRow[] rows);
 	}
+
+	public struct X360PlayerId
+	{
+		internal ulong m_raw;
+
+		public X360PlayerId(ulong raw)
+		{
+			m_raw = raw;
+		}
+
+		public ulong Raw
+		{
+			get { return m_raw; }
+		}
+	}
+
+	/// <summary>
+	/// One view's property values for a player, as WriteStats sends them; PropertyIds and Values
+	/// are indexed alike.
+	/// </summary>
+	public struct X360StatsViewProperties
+	{
+		public uint ViewId;
+		public ushort[] PropertyIds;
+		public X360UserData[] Values;
+	}
+
+	/// <summary>
+	/// One leaderboard row; Columns follow the columnIds of the read.
+	/// </summary>
+	public struct X360StatsRow
+	{
+		public X360PlayerId PlayerId;
+		public uint Rank;
+		public long Rating;
+		public X360UserData[] Columns;
+	}
 }

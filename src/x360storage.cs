@@ -217,4 +217,31 @@ namespace UnityEngine
 
 		public delegate void DelegateResult(X360StorageOpResult result, uint rawErrorCode, byte[] buffer);
 	}
+
+	public enum X360UserStorageStatus
+	{
+		NoDevice,
+		Ready
+	}
+
+	public enum X360StorageOpResult
+	{
+		Success,
+		Failure
+	}
+
+	/// <summary>
+	/// Names one save game of a user's device by its index in the last enumeration.
+	/// </summary>
+	public sealed class X360SaveGame
+	{
+		internal X360SaveGame(uint userIndex, uint saveIndex)
+		{
+			m_userIndex = userIndex;
+			m_saveIndex = saveIndex;
+		}
+
+		internal uint m_userIndex;
+		internal uint m_saveIndex;
+	}
 }
