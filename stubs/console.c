@@ -279,7 +279,13 @@ static void session_state(MonoObject *self, int from1, int from2, int to)
 
 void X360Session_Start(MonoObject *self) { session_state(self, CREATED, ENDED, STARTED); }
 void X360Session_End(MonoObject *self) { session_state(self, STARTED, STARTED, ENDED); }
-void X360Session_Delete(MonoObject *self) { session_state(self, CREATED, STARTED, DELETED); }
+void X360Session_Delete(MonoObject *self)
+{
+	int i = session_op(self);
+	if (i >= 0)
+		sessions[i].state = DELETED;
+	session_done(i, i >= 0);
+}
 
 Bool X360Session_IsIdle(MonoObject *self) { return session_of(self) < 0 || standin_ms() >= sessions[session_of(self)].busyUntil; }
 Bool X360Session_IsDead(MonoObject *self) { return session_of(self) < 0 || sessions[session_of(self)].state == DELETED; }
