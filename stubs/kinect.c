@@ -160,7 +160,7 @@ void KinectCore_Start(int32_t syncMode)
 	initialized = 1;
 	memset(&last, 0, sizeof last);
 	memset(&next, 0, sizeof next);
-	frameNumber = metCount = chosenSet = 0;
+	frameNumber = chosenSet = 0;
 	if (!scene)
 		return;
 	while (getline(&line, &size, scene) > 0)
@@ -185,7 +185,7 @@ SkeletonData KinectSkeleton_GetSkeletonData_INTERNAL(uint32_t slot)
 	SkeletonData data = { 0 };
 	MonoDomain *domain = mono_domain_get();
 	data.positions = mono_array_new(domain, standin_class("Vector3"), JOINTS);
-	data.positionStates = mono_array_new(domain, mono_get_int32_class(), JOINTS);
+	data.positionStates = mono_array_new(domain, standin_class("KinectSkeletonPositionTrackingState"), JOINTS);
 	if (slot >= SLOTS || !last.skeleton[slot].id)
 		return data;
 	Skeleton *s = &last.skeleton[slot];
