@@ -110,12 +110,18 @@ void X360AvatarAnimation_INTERNAL_CALL_LoadStock_INTERNAL(int32_t stock, intptr_
 static int animation_of(MonoObject *self) { return standin_slot(animationUsed, ANIMATIONS, standin_handle(self, "m_anim")); }
 
 int32_t X360AvatarAnimation_GetStatus(MonoObject *self) { return animation_of(self) >= 0 ? 1 : 2; }
-float X360AvatarAnimation_Duration(MonoObject *self) { return animation_of(self) >= 0 ? animationLength[animation_of(self)] : 0; }
+
+float X360AvatarAnimation_Duration(MonoObject *self)
+{
+	int i = animation_of(self);
+	return i >= 0 ? animationLength[i] : 0;
+}
 
 void X360AvatarAnimation_Dispose(MonoObject *self)
 {
-	if (animation_of(self) >= 0)
-		animationUsed[animation_of(self)] = 0;
+	int i = animation_of(self);
+	if (i >= 0)
+		animationUsed[i] = 0;
 }
 
 void X360AvatarPose_INTERNAL_CALL_CreatePose_INTERNAL(intptr_t *value) { *value = standin_alloc(poseUsed, POSES, &poseNext); }
@@ -238,8 +244,9 @@ void X360Session_INTERNAL_CALL_CreateSinglePlayerSessionWithStats_INTERNAL(uint3
 
 void X360Session_Dispose(MonoObject *self)
 {
-	if (session_of(self) >= 0)
-		sessionUsed[session_of(self)] = 0;
+	int i = session_of(self);
+	if (i >= 0)
+		sessionUsed[i] = 0;
 }
 
 Bool X360Session_Join_INTERNAL(MonoObject *self, uint64_t player, Bool privateSlot)
@@ -287,9 +294,23 @@ void X360Session_Delete(MonoObject *self)
 	session_done(i, i >= 0);
 }
 
-Bool X360Session_IsIdle(MonoObject *self) { return session_of(self) < 0 || standin_ms() >= sessions[session_of(self)].busyUntil; }
-Bool X360Session_IsDead(MonoObject *self) { return session_of(self) < 0 || sessions[session_of(self)].state == DELETED; }
-Bool X360Session_LastFunctionFailed(MonoObject *self) { return session_of(self) < 0 || sessions[session_of(self)].failed; }
+Bool X360Session_IsIdle(MonoObject *self)
+{
+	int i = session_of(self);
+	return i < 0 || standin_ms() >= sessions[i].busyUntil;
+}
+
+Bool X360Session_IsDead(MonoObject *self)
+{
+	int i = session_of(self);
+	return i < 0 || sessions[i].state == DELETED;
+}
+
+Bool X360Session_LastFunctionFailed(MonoObject *self)
+{
+	int i = session_of(self);
+	return i < 0 || sessions[i].failed;
+}
 
 /* X360StatsViewProperties */
 typedef struct { uint32_t view; MonoArray *ids, *values; } ViewProperties;

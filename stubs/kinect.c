@@ -282,20 +282,27 @@ static Identity *identity_of(uint32_t id)
 	return NULL;
 }
 
-Bool KinectIdentity_DetectedIntentToPlay(uint32_t id) { return identity_of(id) && identity_of(id)->intent; }
+Bool KinectIdentity_DetectedIntentToPlay(uint32_t id)
+{
+	Identity *identity = identity_of(id);
+	return identity && identity->intent;
+}
+
 void KinectIdentity_SetPaused(Bool paused) { identityPaused = paused; }
 Bool KinectIdentity_IsPaused(void) { return identityPaused; }
 
 Bool KinectIdentity_GetQualityFlags(uint32_t id, uint32_t *flags)
 {
-	*flags = identity_of(id) ? identity_of(id)->quality : 0;
-	return identity_of(id) != NULL;
+	Identity *identity = identity_of(id);
+	*flags = identity ? identity->quality : 0;
+	return identity != NULL;
 }
 
 Bool KinectIdentity_GetPlayerState(uint32_t id, int32_t *state)
 {
-	*state = identity_of(id) ? (int32_t)identity_of(id)->state : 0;
-	return identity_of(id) != NULL;
+	Identity *identity = identity_of(id);
+	*state = identity ? (int32_t)identity->state : 0;
+	return identity != NULL;
 }
 
 Bool KinectWave_SetEnabled(Bool enabled)
