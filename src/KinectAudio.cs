@@ -26,8 +26,9 @@ namespace UnityEngine
 		/// </summary>
 		static void TriggerOnMicData(Single[] data)
 		{
-			if (OnMicData != null)
-				OnMicData(data);
+			MicDataDelegate handler = OnMicData;
+			if (handler != null)
+				handler(data);
 		}
 	}
 

@@ -47,8 +47,9 @@ namespace UnityEngine
 		/// </summary>
 		static void TriggerOnPauseGesture(UInt32 trackingId)
 		{
-			if (OnPauseGesture != null)
-				OnPauseGesture(trackingId);
+			GestureEvent handler = OnPauseGesture;
+			if (handler != null)
+				handler(trackingId);
 		}
 
 		public static NewFrameEvent OnNewFrameEvent;
@@ -58,8 +59,9 @@ namespace UnityEngine
 		/// </summary>
 		static void TriggerOnNewFrameEvent()
 		{
-			if (OnNewFrameEvent != null)
-				OnNewFrameEvent();
+			NewFrameEvent handler = OnNewFrameEvent;
+			if (handler != null)
+				handler();
 		}
 
 		public static UserEvent OnNuiBindingChanged;
@@ -68,8 +70,9 @@ namespace UnityEngine
 		/// </summary>
 		static void TriggerOnNuiBindingChanged(UInt32 userIndex)
 		{
-			if (OnNuiBindingChanged != null)
-				OnNuiBindingChanged(userIndex);
+			UserEvent handler = OnNuiBindingChanged;
+			if (handler != null)
+				handler(userIndex);
 		}
 	}
 

@@ -114,8 +114,9 @@ namespace UnityEngine
 		public static GestureResult OnGestureResult;
 		static void TriggerOnGestureResult(IntPtr data)
 		{
-			if (OnGestureResult != null)
-				OnGestureResult(data);
+			GestureResult handler = OnGestureResult;
+			if (handler != null)
+				handler(data);
 		}
 
 

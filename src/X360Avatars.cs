@@ -54,8 +54,9 @@ namespace UnityEngine
 		public static DelegateAvatarChanged OnAvatarChanged;
 		static void TriggerOnAvatarChanged(UInt32 playerIndex)
 		{
-			if (OnAvatarChanged != null)
-				OnAvatarChanged(playerIndex);
+			DelegateAvatarChanged handler = OnAvatarChanged;
+			if (handler != null)
+				handler(playerIndex);
 		}
 
 		// internal access is through the helper functions in order to handle delegate busy state

@@ -63,9 +63,10 @@ namespace UnityEngine
 		/// </summary>
 		private static void TriggerOnUserSaveGameContentUpdated(uint userIndex)
 		{
-			if (OnUserSaveGameContentUpdated != null)
+			BasicDelegateIndex handler = OnUserSaveGameContentUpdated;
+			if (handler != null)
 			{
-				OnUserSaveGameContentUpdated(userIndex);
+				handler(userIndex);
 			}
 		}
 
