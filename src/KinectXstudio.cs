@@ -23,6 +23,6 @@ namespace UnityEngine
 		/// <summary>
 		/// Sized for six skeleton slots.
 		/// </summary>
-		internal static KinectXstudioData frameEvent = new KinectXstudioData() { SkeletonData = new KinectSkeletonData[6] };
+		internal static KinectXstudioData frameEvent = new KinectXstudioData() { SkeletonData = new KinectSkeletonData[KinectSkeleton.LimitMaxSkeletons] };
 	}
 }
