@@ -148,7 +148,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A hand joint as filled by native code, in KinectHeadOrientationData's style.
+	/// A hand joint's position and tracking state, as filled by native code.
 	/// </summary>
 	public struct KinectHandSpecificData
 	{
