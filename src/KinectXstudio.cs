@@ -21,7 +21,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Sized for six skeleton slots.
+		/// One slot per skeleton the sensor can report.
 		/// </summary>
 		internal static KinectXstudioData frameEvent = new KinectXstudioData() { SkeletonData = new KinectSkeletonData[KinectSkeleton.LimitMaxSkeletons] };
 	}
